@@ -51,6 +51,22 @@ namespace OnbeEast
         public Load load { get; set; }
         public RegistrationCreateAccount registration { get; set; }
     }
+    public class RegistrationCreateAccount
+    {
+        public string firstName { get; set; }
+        public string lastName { get; set; }
+        public string address1 { get; set; }
+        public string address2 { get; set; }
+        public string address3 { get; set; }
+        public string city { get; set; }
+        public string state { get; set; }
+        public string postal { get; set; }
+        public string country { get; set; }
+        public string homePhone { get; set; }
+        public string homeEmail { get; set; }
+        public string notificationIndicator { get; set; }
+    }
+
     public class Card
     {
         public string cardAccessLevel { get; set; }
@@ -106,6 +122,13 @@ namespace OnbeEast
         public List<TransactionDetail> transactionDetail { get; set; }
         public List<CommentHistory> commentHistory { get; set; }
         public Meta _meta { get; set; }
+    }
+
+    /// <summary>
+    /// The registration section of an inquiry reply; nothing reads its members.
+    /// </summary>
+    public class RegistrationAccountInquiry
+    {
     }
 
     public class Balance
@@ -196,6 +219,15 @@ namespace OnbeEast
         public string addfunds { get; set; }
         public string issuecard { get; set; }
     }
+    /// <summary>
+    /// The provider's error body.
+    /// </summary>
+    public class OnbeError
+    {
+        public string title { get; set; }
+        public string reason { get; set; }
+    }
+
     public class InvalidParameters
     {
         public string name { get; set; }

@@ -9,7 +9,6 @@ using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading.Tasks;
 using System.Web;
-using MaritzMMSEntities;
 namespace OnbeEast
 {
     public class OnbeEastCommonMethods
