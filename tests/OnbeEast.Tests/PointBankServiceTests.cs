@@ -1,0 +1,24 @@
+using Maritz.MMS.Entities.PointsBank;
+using MarsFramework.Interfaces;
+using Xunit;
+
+namespace OnbeEast.Tests
+{
+    public class PointBankServiceTests
+    {
+        private readonly IPointsBankImpl pointsBank = new OnbeEastPointBankService();
+
+        #region Job 6: the checks before the inquiry
+        [Fact]
+        public void BalanceWithoutAppIdOrCardPaxNumberNamesTheMissingParm()
+        {
+            PointBalanceSearchResult withoutAppId = pointsBank.PointBalance(HostCalls.Data(HostCalls.Participant(null, "PAX-1")));
+            PointBalanceSearchResult withoutCardPax = pointsBank.PointBalance(HostCalls.Data(HostCalls.Participant("APP1", null)));
+
+            Assert.Equal("RequiredFieldName APP ID is missing", withoutAppId.status.DetailedMessage[0]);
+            Assert.Equal("RequiredFieldName CARDPAXNBR is missing", withoutCardPax.status.DetailedMessage[0]);
+            Assert.Null(withoutCardPax.participant);
+        }
+        #endregion
+    }
+}
