@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using Maritz.MMS.Entities.Order;
 using Maritz.MMS.Entities.PointsBank;
 using MarsFramework.Interfaces;
@@ -145,6 +146,23 @@ namespace OnbeEast.Tests
             Assert.Equal(HostCalls.Code(ErrorFields.FAIL), result.status.StatusCode);
             Assert.StartsWith("Unauthorized|", result.status.DisplayMessage);
             Assert.Null(server.FindAccount(partner));
+        }
+        #endregion
+
+        #region Job 7: the call to the provider
+        [Fact]
+        public async Task CallOnbeEastSendsTheCallWithATokenAndReturnsTheReplyBody()
+        {
+            string partner = NewPartner();
+            string json = "{\"programId\":\"P1\",\"promotionId\":\"PR1\",\"transactionId\":\"" + Guid.NewGuid() + "\",\"partnerUserId\":\"" + partner
+                + "\",\"registration\":{\"firstName\":\"Pat\",\"lastName\":\"Jones\"},\"load\":{\"amount\":250}}";
+
+            string created = await OnbeEastCommonMethods.CallOnbeEast(json, "CreateAccount");
+            string inquiry = await OnbeEastCommonMethods.CallOnbeEast("APP1|" + partner, "AccountInquiry");
+
+            Assert.Contains("\"accountNumber\":\"" + server.FindAccount(partner).AccountNumber + "\"", created);
+            Assert.Contains("\"balanceAvailable\":250", inquiry);
+            Assert.Contains("\"firstName\":\"Pat\"", inquiry);
         }
         #endregion
 
