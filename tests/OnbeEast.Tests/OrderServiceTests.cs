@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Maritz.MMS.Entities.Order;
+using MarsFramework.Entities;
 using MarsFramework.Interfaces;
 using Xunit;
 
@@ -46,6 +47,21 @@ namespace OnbeEast.Tests
             SubmitOrdersSearchResult result = orders.SubmitOrders(HostCalls.Data(new SubmitOrdersSearchOptions()));
 
             Assert.Equal(HostCalls.Code(ErrorFields.ORDER_REQUIRED), result.status.StatusCode);
+        }
+        #endregion
+
+        #region Job 4: exceptions never reach the host
+        [Fact]
+        public void ExceptionInsideSubmitOrdersIsAProcessFailure()
+        {
+            SubmitOrdersSearchOptions order = HostCalls.Order(HostCalls.Customizations(true, "PAX-NOAPP", "1.00"));
+            ImplementationDataObject data = HostCalls.Data(order);
+            data.appData = null;
+
+            SubmitOrdersSearchResult result = orders.SubmitOrders(data);
+
+            Assert.Equal(HostCalls.Code(ErrorFields.PROCESS_FAILURE), result.status.StatusCode);
+            Assert.Equal("OnbeEast failed with error code 1002: ProcessingError", result.status.DetailedMessage[0]);
         }
         #endregion
 

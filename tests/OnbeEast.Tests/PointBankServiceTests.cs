@@ -20,5 +20,16 @@ namespace OnbeEast.Tests
             Assert.Null(withoutCardPax.participant);
         }
         #endregion
+
+        #region Job 4: exceptions never reach the host
+        [Fact]
+        public void RequestThatIsNoParticipantIsAProcessFailure()
+        {
+            PointBalanceSearchResult result = pointsBank.PointBalance(HostCalls.Data(new CancelPointsSearchOptions()));
+
+            Assert.Equal(HostCalls.Code(ErrorFields.PROCESS_FAILURE), result.status.StatusCode);
+            Assert.Null(result.participant);
+        }
+        #endregion
     }
 }
