@@ -243,7 +243,6 @@ namespace OnbeEastServer
             Account account = new Account
             {
                 AccountNumber = (nextAccountNumber++).ToString(CultureInfo.InvariantCulture),
-                CardNumber = cardNumber,
                 Registration = registration,
                 Card = Section(request, "card")
             };
@@ -498,7 +497,6 @@ namespace OnbeEastServer
     public class Account
     {
         public string AccountNumber { get; set; }
-        public string CardNumber { get; set; }
         public string VirtualExpressUrl { get; set; }
         public Dictionary<string, object> Registration { get; set; }
         public Dictionary<string, object> Card { get; set; }
