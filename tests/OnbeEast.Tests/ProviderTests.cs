@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net.NetworkInformation;
 using System.Threading.Tasks;
 using Maritz.MMS.Entities.Order;
 using Maritz.MMS.Entities.PointsBank;
@@ -163,6 +164,22 @@ namespace OnbeEast.Tests
             Assert.Contains("\"accountNumber\":\"" + server.FindAccount(partner).AccountNumber + "\"", created);
             Assert.Contains("\"balanceAvailable\":250", inquiry);
             Assert.Contains("\"firstName\":\"Pat\"", inquiry);
+        }
+
+        [Fact]
+        public async Task CallOnbeEastLeavesNoConnectionOpen()
+        {
+            int before = OpenConnections();
+
+            await OnbeEastCommonMethods.CallOnbeEast("APP1|" + NewPartner(), "AccountInquiry");
+
+            Assert.Equal(before, OpenConnections());
+        }
+
+        private static int OpenConnections()
+        {
+            return IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections()
+                .Count(c => c.RemoteEndPoint.Port == 5381 && c.State == TcpState.Established);
         }
         #endregion
 
