@@ -674,10 +674,12 @@ namespace OnbeEast
                 if (createAccountResponse.accountNumber == null)
                 {
                     serviceCallStatus = GetMarsStatusFromOnbeEastResponse(jsonResponse);
+                    this.UpdateProviderEvent(Mode.Failure);
                 }
                 else
                 {
                     serviceCallStatus = PopulateStatus(ErrorFields.SUCCESS, new Dictionary<string, string>(), true);
+                    this.UpdateProviderEvent(Mode.Success);
                 }
             }
             catch (WebException we)
@@ -696,13 +698,16 @@ namespace OnbeEast
                     }
                     else
                     {
-                        using (WebResponse response = we.Response)
+                        if (we.Response != null)
                         {
-                            HttpWebResponse httpResponse = (HttpWebResponse)response;
-                            using (Stream data = response.GetResponseStream())
-                            using (var reader = new StreamReader(data))
+                            using (WebResponse response = we.Response)
                             {
-                                jsonResponse = reader.ReadToEnd();
+                                HttpWebResponse httpResponse = (HttpWebResponse)response;
+                                using (Stream data = response.GetResponseStream())
+                                using (var reader = new StreamReader(data))
+                                {
+                                    jsonResponse = reader.ReadToEnd();
+                                }
                             }
                         }
 
@@ -762,10 +767,12 @@ namespace OnbeEast
                 if (createAccountResponse._meta == null)
                 {
                     serviceCallStatus = GetMarsStatusFromOnbeEastResponse(jsonResponse);
+                    this.UpdateProviderEvent(Mode.Failure);
                 }
                 else
                 {
                     serviceCallStatus = PopulateStatus(ErrorFields.SUCCESS, new Dictionary<string, string>(), true);
+                    this.UpdateProviderEvent(Mode.Success);
                 }
             }
             catch (WebException we)
@@ -780,13 +787,16 @@ namespace OnbeEast
                     }
                     else
                     {
-                        using (WebResponse response = we.Response)
+                        if (we.Response != null)
                         {
-                            HttpWebResponse httpResponse = (HttpWebResponse)response;
-                            using (Stream data = response.GetResponseStream())
-                            using (var reader = new StreamReader(data))
+                            using (WebResponse response = we.Response)
                             {
-                                jsonResponse = reader.ReadToEnd();
+                                HttpWebResponse httpResponse = (HttpWebResponse)response;
+                                using (Stream data = response.GetResponseStream())
+                                using (var reader = new StreamReader(data))
+                                {
+                                    jsonResponse = reader.ReadToEnd();
+                                }
                             }
                         }
 

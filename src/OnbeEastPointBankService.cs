@@ -250,11 +250,10 @@ namespace OnbeEast
                 {
                     serviceCallStatus = PopulateStatus(ErrorFields.SUCCESS, new Dictionary<string, string>(), true);
                 }
+                UpdateProviderEvent(Mode.Enabled);
             }
             catch (WebException webException)
             {
-                // The provider event is closed and published only on the failure paths. On success
-                // it is created but never updated.
                 UpdateProviderEvent(Mode.Enabled);
                 if (webException != null && webException.Status == WebExceptionStatus.Timeout)
                 {
@@ -264,18 +263,20 @@ namespace OnbeEast
                 else
                 {
                     // For errors other than a timeout, Response can be null, for example on a name
-                    // resolution or connection failure. In that case this throws inside the catch
-                    // and escapes to the caller.
-                    using (var errorResponse = webException.Response)
+                    // resolution or connection failure. Then there is no body to read.
+                    if (webException.Response != null)
                     {
-                        var httpStatusCode = (HttpWebResponse)errorResponse;
-
-                        using (Stream errorResponseStream = errorResponse.GetResponseStream())
+                        using (var errorResponse = webException.Response)
                         {
-                            using (StreamReader errorReader = new StreamReader(errorResponseStream))
-                            {
-                                jsonResponse = errorReader.ReadToEnd();
+                            var httpStatusCode = (HttpWebResponse)errorResponse;
 
+                            using (Stream errorResponseStream = errorResponse.GetResponseStream())
+                            {
+                                using (StreamReader errorReader = new StreamReader(errorResponseStream))
+                                {
+                                    jsonResponse = errorReader.ReadToEnd();
+
+                                }
                             }
                         }
                     }
