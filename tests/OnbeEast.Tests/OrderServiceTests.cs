@@ -10,7 +10,7 @@ namespace OnbeEast.Tests
     {
         private readonly IOrderImpl orders = new OnbeEastOrderService();
 
-        #region Job 3: orders that lack what the provider needs
+        #region Orders that lack what the provider needs
         [Fact]
         public void OrderWithoutRecipientEmailIsMissingThatField()
         {
@@ -50,7 +50,7 @@ namespace OnbeEast.Tests
         }
         #endregion
 
-        #region Job 4: exceptions never reach the host
+        #region Exceptions never reach the host
         [Fact]
         public void ExceptionInsideSubmitOrdersIsAProcessFailure()
         {
@@ -65,7 +65,7 @@ namespace OnbeEast.Tests
         }
         #endregion
 
-        #region Job 5: unsupported order operations
+        #region Unsupported order operations
         [Fact]
         public void UnsupportedOperationsAreNotImplemented()
         {
@@ -81,7 +81,7 @@ namespace OnbeEast.Tests
         }
         #endregion
 
-        #region Job 8: e-mail addresses
+        #region E-mail addresses
         [Fact]
         public void EmailCheckAcceptsPlainAddressesOnly()
         {

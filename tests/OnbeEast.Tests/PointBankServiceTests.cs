@@ -8,7 +8,7 @@ namespace OnbeEast.Tests
     {
         private readonly IPointsBankImpl pointsBank = new OnbeEastPointBankService();
 
-        #region Job 6: the checks before the inquiry
+        #region The checks before the inquiry
         [Fact]
         public void BalanceWithoutAppIdOrCardPaxNumberNamesTheMissingParm()
         {
@@ -21,7 +21,7 @@ namespace OnbeEast.Tests
         }
         #endregion
 
-        #region Job 4: exceptions never reach the host
+        #region Exceptions never reach the host
         [Fact]
         public void RequestThatIsNoParticipantIsAProcessFailure()
         {

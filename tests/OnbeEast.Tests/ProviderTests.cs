@@ -44,7 +44,7 @@ namespace OnbeEast.Tests
             return (Dictionary<string, object>)server.LastRequest[section];
         }
 
-        #region Jobs 1, 2 and 6: open a card, load it, tell its balance
+        #region Open a card, load it, tell its balance
         [Fact]
         public void NewCardOrderOpensAnAccountWithTheItemValue()
         {
@@ -92,7 +92,7 @@ namespace OnbeEast.Tests
         }
         #endregion
 
-        #region Job 4: the provider's refusals
+        #region The provider's refusals
         [Fact]
         public void LoadForUnknownPartnerFailsWithTheProvidersReasons()
         {
@@ -150,7 +150,7 @@ namespace OnbeEast.Tests
         }
         #endregion
 
-        #region Job 7: the call to the provider
+        #region The call to the provider
         [Fact]
         public async Task CallOnbeEastSendsTheCallWithATokenAndReturnsTheReplyBody()
         {
