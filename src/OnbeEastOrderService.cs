@@ -114,7 +114,7 @@ namespace OnbeEast
                 }
 
             }
-            catch (ArgumentException aex)
+            catch (ArgumentException)
             {
                 marsSatus = PopulateStatus(ErrorFields.FAIL, null, true);
                 marsSatus.DisplayMessage = responseErrorMessage;
@@ -185,7 +185,6 @@ namespace OnbeEast
         private static Maritz.MMS.Entities.Core.ServiceStatus ValidateOnbeRequest(SubmitOrdersSearchOptions submitOrdersSearchOptions, string programIdentifier, out string createNewCard)
         {
             Maritz.MMS.Entities.Core.ServiceStatus status = null;
-            bool success = false;
             createNewCard = "false";
             try
             {
@@ -280,9 +279,9 @@ namespace OnbeEast
                         return status;
                     }
 
-                    // success is never set to true in this method, so EMAILRCPNT is required for
-                    // every item, for add-funds orders as well as new cards.
-                    if (string.IsNullOrEmpty(itemCust.FirstOrDefault(p => p.parameterName.ToUpper().Equals("EMAILRCPNT"))?.parameterValue) && !success)
+                    // EMAILRCPNT is required for every item, for add-funds orders as well as new
+                    // cards.
+                    if (string.IsNullOrEmpty(itemCust.FirstOrDefault(p => p.parameterName.ToUpper().Equals("EMAILRCPNT"))?.parameterValue))
                     {
                         status = PopulateStatus(ErrorFields.MISSING_REQUIRED_FIELD, new Dictionary<string, string>() { { "RequiredFieldName", "EMAILRCPNT" } }, true);
                         return status;
@@ -702,7 +701,6 @@ namespace OnbeEast
                         {
                             using (WebResponse response = we.Response)
                             {
-                                HttpWebResponse httpResponse = (HttpWebResponse)response;
                                 using (Stream data = response.GetResponseStream())
                                 using (var reader = new StreamReader(data))
                                 {
@@ -791,7 +789,6 @@ namespace OnbeEast
                         {
                             using (WebResponse response = we.Response)
                             {
-                                HttpWebResponse httpResponse = (HttpWebResponse)response;
                                 using (Stream data = response.GetResponseStream())
                                 using (var reader = new StreamReader(data))
                                 {
@@ -1573,7 +1570,7 @@ namespace OnbeEast
                 XmlReader reader = XmlReader.Create(sr);
                 if (ConfigurationManager.AppSettings["SensitiveInfo"] != null)
                 {
-                    sensitiveNodes = ConfigurationManager.AppSettings["SensitiveInfo"].ToString();
+                    sensitiveNodes = ConfigurationManager.AppSettings["SensitiveInfo"];
                 }
 
                 if (!String.IsNullOrWhiteSpace(sensitiveNodes) && reader != null)
@@ -1588,10 +1585,10 @@ namespace OnbeEast
                             sensitiveElements = sensitiveArray[i].Split('|');
                             if (sensitiveElements != null && sensitiveElements.Length > 3)
                             {
-                                nameSpace = sensitiveElements[0].ToString();
-                                nodeName = sensitiveElements[1].ToString();
-                                string unitDepthStr = sensitiveElements[2].ToString();
-                                maskType = sensitiveElements[3].ToString();
+                                nameSpace = sensitiveElements[0];
+                                nodeName = sensitiveElements[1];
+                                string unitDepthStr = sensitiveElements[2];
+                                maskType = sensitiveElements[3];
 
                                 if (int.TryParse(unitDepthStr, out unitDepth))
                                 {

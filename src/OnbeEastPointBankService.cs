@@ -63,7 +63,7 @@ namespace OnbeEast
                 }
 
             }
-            catch (ArgumentException argumentException)
+            catch (ArgumentException)
             {
 
                 serviceStatus = PopulateStatus(ErrorFields.FAIL, null, true);
@@ -137,7 +137,6 @@ namespace OnbeEast
         private PointBalanceSearchResult PointBalance(ParticipantIdentity participantIdentity, ApplicationData appData, IEvent iEvent)
         {
             PointBalanceSearchResult pointBalanceSearchResult = null;
-            string displayMessage = string.Empty;
             try
             {
                 bool isValid = true;
@@ -158,7 +157,7 @@ namespace OnbeEast
                 {
                     // Validation always sets exactly one DetailedMessage entry when it fails, so
                     // index 0 is present.
-                    EventServiceHelper.MakeLogEntry("Validation Failed", marsEvent, AppDomain.CurrentDomain.FriendlyName, pointBalanceSearchResult.status.DetailedMessage[0].ToString(), Severity.Medium);
+                    EventServiceHelper.MakeLogEntry("Validation Failed", marsEvent, AppDomain.CurrentDomain.FriendlyName, pointBalanceSearchResult.status.DetailedMessage[0], Severity.Medium);
                 }
             }
 
@@ -173,7 +172,6 @@ namespace OnbeEast
         private PointBalanceSearchResult ValidatePointBalanceRequest(ParticipantIdentity request, out bool isValid)
         {
             isValid = true;
-            string displayMessage = string.Empty;
             PointBalanceSearchResult pointBalanceSearchResult = new PointBalanceSearchResult();
 
             //Parameter validations to check missing fields
@@ -219,7 +217,6 @@ namespace OnbeEast
             serviceCallStatus = new ServiceStatus();
             string jsonResponse = string.Empty;
             string action = string.Empty;
-            string endpoint = string.Empty;
 
             try
             {
@@ -268,8 +265,6 @@ namespace OnbeEast
                     {
                         using (var errorResponse = webException.Response)
                         {
-                            var httpStatusCode = (HttpWebResponse)errorResponse;
-
                             using (Stream errorResponseStream = errorResponse.GetResponseStream())
                             {
                                 using (StreamReader errorReader = new StreamReader(errorResponseStream))
@@ -463,7 +458,7 @@ namespace OnbeEast
                                 // {ErrorCode}" becomes "Code 42". The brace removal runs inside
                                 // the loop, so with an empty dictionary any braces in the template
                                 // are kept.
-                                tempMessage = tempMessage.Replace(string.Format("{0}", parameter.Key), parameter.Value);
+                                tempMessage = tempMessage.Replace(parameter.Key, parameter.Value);
                                 tempMessage = tempMessage.Replace("{", "");
                                 tempMessage = tempMessage.Replace("}", "");
                             }
