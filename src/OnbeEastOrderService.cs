@@ -84,7 +84,7 @@ namespace OnbeEast
         /// <returns></returns>
         private Maritz.MMS.Entities.Core.ServiceStatus GetMarsStatusFromOnbeEastResponse(string responseErrorMessage)
         {
-            Maritz.MMS.Entities.Core.ServiceStatus marsSatus = null;
+            Maritz.MMS.Entities.Core.ServiceStatus marsStatus = null;
 
             try
             {
@@ -92,12 +92,12 @@ namespace OnbeEast
                 // _meta.subCode when the provider reports processing or failed processing.
                 if (responseErrorMessage.Contains("ONBEFAILPROCESSING"))
                 {
-                    marsSatus = PopulateStatus(ErrorFields.PROCESS_FAILURE, null, true);
+                    marsStatus = PopulateStatus(ErrorFields.PROCESS_FAILURE, null, true);
                     // The prefix "ONBEFAILPROCESSING" is 18 characters long, so Substring(18)
                     // leaves only the provider subCode. For example,
                     // "ONBEFAILPROCESSINGPROCESSING_FAILED" becomes "PROCESSING_FAILED". If the
                     // prefix changes, this offset must change with it.
-                    marsSatus.DisplayMessage = responseErrorMessage.Substring(18);
+                    marsStatus.DisplayMessage = responseErrorMessage.Substring(18);
                 }
                 else
                 {
@@ -106,30 +106,30 @@ namespace OnbeEast
                     // handled below before JObject.Parse is reached.
                     OnbeError er = serializer.Deserialize<OnbeError>(responseErrorMessage);
                     JObject json = JObject.Parse(responseErrorMessage);
-                    marsSatus = PopulateStatus(ErrorFields.FAIL, null, true);
+                    marsStatus = PopulateStatus(ErrorFields.FAIL, null, true);
                     // The message has the form title|reason|invalidParameters. invalidParameters
                     // is written as raw JSON text and is empty when the provider leaves it out,
                     // which gives "title|reason|".
-                    marsSatus.DisplayMessage = er.title + "|" + er.reason + "|" + json.SelectToken("invalidParameters")?.ToString();
+                    marsStatus.DisplayMessage = er.title + "|" + er.reason + "|" + json.SelectToken("invalidParameters")?.ToString();
                 }
 
             }
             catch (ArgumentException)
             {
-                marsSatus = PopulateStatus(ErrorFields.FAIL, null, true);
-                marsSatus.DisplayMessage = responseErrorMessage;
+                marsStatus = PopulateStatus(ErrorFields.FAIL, null, true);
+                marsStatus.DisplayMessage = responseErrorMessage;
             }
             catch (Exception ex)
             {
                 string excType = ex.GetType().ToString();
-                marsSatus = PopulateStatus(ErrorFields.FAIL, null, true);
-                marsSatus.DisplayMessage = responseErrorMessage + '|' + excType;
+                marsStatus = PopulateStatus(ErrorFields.FAIL, null, true);
+                marsStatus.DisplayMessage = responseErrorMessage + '|' + excType;
                 // The status built just above is discarded when the exception is rethrown. The
                 // public SubmitOrders wrapper turns the exception into PROCESS_FAILURE.
                 throw;
             }
 
-            return marsSatus;
+            return marsStatus;
         }
         #endregion
 

@@ -38,7 +38,7 @@ namespace OnbeEast
             {
 
                 OnbeError onbeErrorMessage = serializer.Deserialize<OnbeError>(responseErrorMessage);
-                JObject parsedJson2 = JObject.Parse(responseErrorMessage);
+                JObject parsedJson = JObject.Parse(responseErrorMessage);
 
 
                 // The status always starts as FAIL. Only DisplayMessage varies, depending on which
@@ -51,15 +51,15 @@ namespace OnbeEast
                 if (onbeErrorMessage.reason != null)
                 {
                     serviceStatus.DisplayMessage = onbeErrorMessage.title + "|" + onbeErrorMessage.reason + "|" +
-                                           (parsedJson2.SelectToken("invalidParameters"))?.ToString();
+                                           (parsedJson.SelectToken("invalidParameters"))?.ToString();
                 }
                 else
                 {
-                    AccountInquiryResponse AccountInquiryMessage = serializer.Deserialize<AccountInquiryResponse>(responseErrorMessage);
+                    AccountInquiryResponse accountInquiryMessage = serializer.Deserialize<AccountInquiryResponse>(responseErrorMessage);
                     // If the body has no _meta object, this throws NullReferenceException, which
                     // the general catch rethrows to the caller.
-                    serviceStatus.DisplayMessage = AccountInquiryMessage._meta.subCode + "|" +
-                                           (parsedJson2.SelectToken("_meta.operationStatus"))?.ToString();
+                    serviceStatus.DisplayMessage = accountInquiryMessage._meta.subCode + "|" +
+                                           (parsedJson.SelectToken("_meta.operationStatus"))?.ToString();
                 }
 
             }
@@ -230,11 +230,11 @@ namespace OnbeEast
                 // The asynchronous call runs on the thread pool and is blocked on synchronously.
                 // Running it through Task.Run keeps the await from resuming on a captured
                 // synchronization context that this thread is blocking.
-                var processChargeAsync = Task.Run(async () =>
+                var accountInquiryTask = Task.Run(async () =>
            {
                 jsonResponse = await OnbeEastCommonMethods.CallOnbeEast((participantIdentity.accountParms.FirstOrDefault(p => p.parmName.ToUpper().Equals("APP ID"))).parmValue + "|" + (participantIdentity.accountParms.FirstOrDefault(p => p.parmName.ToUpper().Equals("CARDPAXNBR"))).parmValue, action);
            });
-                processChargeAsync.GetAwaiter().GetResult();
+                accountInquiryTask.GetAwaiter().GetResult();
                 EventServiceHelper.MakeLogEntry("Response from OnbeEast for " + action, providerEvent, AppDomain.CurrentDomain.FriendlyName, jsonResponse, Severity.Medium);
                 onbeEastServiceResponse = serializer.Deserialize<AccountInquiryResponse>(jsonResponse);
 
