@@ -176,10 +176,11 @@ namespace OnbeEast.Tests
             Assert.Equal(before, OpenConnections());
         }
 
-        private static int OpenConnections()
+        private int OpenConnections()
         {
+            int port = new Uri(server.BaseUrl).Port;
             return IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections()
-                .Count(c => c.RemoteEndPoint.Port == 5381 && c.State == TcpState.Established);
+                .Count(c => c.RemoteEndPoint.Port == port && c.State == TcpState.Established);
         }
         #endregion
 
